@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace GambitGambler
+{
+    public sealed class GambitSpinState : MonoBehaviour
+    {
+        public GambitRules Rules;
+        public bool RewardHandled;
+    }
+}
