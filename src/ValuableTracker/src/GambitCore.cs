@@ -37,6 +37,8 @@ namespace GambitGambler
         private static bool InRange(float value, float min, float max) => !float.IsNaN(value) && !float.IsInfinity(value) && value >= min && value <= max;
     }
 
+    public enum PayoutDelivery { CurrentBehavior, BagsOnly, DirectDeposit }
+
     /// <summary>BepInEx configuration entries for the local rules.</summary>
     public static class GambitConfig
     {
