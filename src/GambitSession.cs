@@ -46,6 +46,7 @@ namespace GambitGambler
                 Refresh();
             }
 
+            GambitSettingsUI.UpdateTick();
             if (!CanEdit)
                 return;
 
