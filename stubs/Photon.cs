@@ -139,21 +139,25 @@ namespace Photon.Pun
             return player;
         }
 
-        // A master that leaves hands the room to the player who joined first.
-        public static void RemotePlayerLeave(Player player)
+        // A master that leaves hands the room to the player who joined first, when the room hears of it.
+        public static void RemotePlayerLeave(Player player) => Enqueue(() =>
         {
             players.Remove(player);
-            Post(target => target.OnPlayerLeftRoom(player));
+            Callbacks(target => target.OnPlayerLeftRoom(player));
             if (MasterClient != player) return;
             MasterClient = players.OrderBy(other => other.ActorNumber).First();
-            Post(target => target.OnMasterClientSwitched(MasterClient));
-        }
+            Callbacks(target => target.OnMasterClientSwitched(MasterClient));
+        });
 
         public static void ReceiveEvent(EventData photonEvent) =>
             Enqueue(() => { foreach (var target in targets.OfType<IOnEventCallback>().ToList()) target.OnEvent(photonEvent); });
 
-        internal static void Post(Action<MonoBehaviourPunCallbacks> callback) =>
-            Enqueue(() => { foreach (var target in targets.OfType<MonoBehaviourPunCallbacks>().ToList()) callback(target); });
+        internal static void Post(Action<MonoBehaviourPunCallbacks> callback) => Enqueue(() => Callbacks(callback));
+
+        private static void Callbacks(Action<MonoBehaviourPunCallbacks> callback)
+        {
+            foreach (var target in targets.OfType<MonoBehaviourPunCallbacks>().ToList()) callback(target);
+        }
 
         private static void Enqueue(Action message)
         {
