@@ -64,7 +64,7 @@ namespace UnityEngine
                         var value = field.GetValue(script);
                         if (value is Object obj && map.TryGetValue(obj, out var mapped)) field.SetValue(script, mapped);
                         else if (value is Array array) field.SetValue(script, array.Clone());
-                        else if (value != null && !(value is Object) && field.FieldType.IsSerializable && field.FieldType.Assembly != typeof(object).Assembly)
+                        else if (value != null && !(value is Object) && field.FieldType.IsDefined(typeof(SerializableAttribute), false) && field.FieldType.Assembly != typeof(object).Assembly)
                             field.SetValue(script, Clone(value));
                     }
             copy.transform.position = position;
@@ -452,7 +452,6 @@ namespace UnityEngine
         public static Vector2 Scale(Vector2 a, Vector2 b) => new(a.x * b.x, a.y * b.y);
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
         public static float Distance(Vector2 a, Vector2 b) => MathF.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
-        public override string ToString() => $"({x:0.00}, {y:0.00})";
     }
 
     public struct Vector3
