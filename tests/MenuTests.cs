@@ -36,6 +36,7 @@ public sealed class MenuTests : Plugin
     public void TabsSwitchPagesAndTheEncountersPageScrollsDownToSpawnGambitNow()
     {
         OpenMenu();
+        var bar = Object.FindObjectsByType<Scrollbar>(FindObjectsInactive.Exclude, FindObjectsSortMode.None).Single();
         Click(Ui("PENALTIES"));
         Assert.NotNull(GameObject.Find("STEAL MULTIPLIER"));
         Assert.Null(GameObject.Find("EXTRA ENCOUNTERS_Row"));
@@ -43,7 +44,7 @@ public sealed class MenuTests : Plugin
         Click(Ui("SPAWN GAMBIT NOW"));
         Assert.Equal(0, GambitEncounters.GambitCount());
         ScrollDown();
-        Assert.Equal(0f, Object.FindObjectsByType<Scrollbar>(FindObjectsInactive.Exclude, FindObjectsSortMode.None).Single().value);
+        Assert.Equal(0f, bar.value);
         Click(Ui("SPAWN GAMBIT NOW"));
         Game.Frames(10);
         Assert.Equal(1, GambitEncounters.GambitCount());
@@ -52,7 +53,7 @@ public sealed class MenuTests : Plugin
         var track = Ui("Scrollbar", "WindowContainer");
         Drag(track.position + new Vector3(0f, track.rect.yMin + 5f, 0f), track.position + new Vector3(0f, track.rect.yMax, 0f));
         Game.Frames(60);
-        Assert.Equal(1f, Object.FindObjectsByType<Scrollbar>(FindObjectsInactive.Exclude, FindObjectsSortMode.None).Single().value);
+        Assert.Equal(1f, bar.value);
     }
 
     [Fact]

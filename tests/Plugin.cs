@@ -66,9 +66,12 @@ public abstract class Plugin
 
     protected static ValuableObject[] Bags() => Object.FindObjectsByType<ValuableObject>(FindObjectsInactive.Exclude, FindObjectsSortMode.None);
 
-    protected static RectTransform Ui(string name, string within = "GambitGambler_SettingsRoot") =>
-        Object.FindObjectsByType<RectTransform>(FindObjectsInactive.Exclude, FindObjectsSortMode.None)
-            .First(rect => rect.name == name && rect.IsChildOf(Object.FindObjectsByType<RectTransform>(FindObjectsInactive.Exclude, FindObjectsSortMode.None).First(r => r.name == within)));
+    protected static RectTransform Ui(string name, string within = "GambitGambler_SettingsRoot")
+    {
+        var shown = Object.FindObjectsByType<RectTransform>(FindObjectsInactive.Exclude, FindObjectsSortMode.None);
+        var root = shown.First(rect => rect.name == within);
+        return shown.First(rect => rect.name == name && rect.IsChildOf(root));
+    }
 
     protected static void Key(KeyCode key)
     {
