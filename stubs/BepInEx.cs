@@ -67,6 +67,7 @@ namespace BepInEx.Configuration
 {
     public class ConfigFile
     {
+        private static readonly ManualLogSource Logger = new("BepInEx");
         private readonly string path;
         private readonly Dictionary<(string Section, string Key), string> values = new();
         private readonly Dictionary<(string Section, string Key), string> descriptions = new();
@@ -86,12 +87,16 @@ namespace BepInEx.Configuration
         public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description) =>
             Bind(section, key, defaultValue, new ConfigDescription(description));
 
-        // The file's value when it has one, else the default; either way the file then holds it.
+        // The file's value when it has one that can be read, else the default; either way the file then holds it.
         public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, ConfigDescription configDescription)
         {
             descriptions[(section, key)] = configDescription.Description;
             var entry = new ConfigEntry<T>(this, section, key, configDescription);
-            entry.Value = values.TryGetValue((section, key), out var text) ? (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(text) : defaultValue;
+            var value = defaultValue;
+            if (values.TryGetValue((section, key), out var text))
+                try { value = (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(text); }
+                catch (Exception) { Logger.LogWarning($"Setting [{section}] {key} could not be parsed and will be ignored; value: {text}"); }
+            entry.Value = value;
             return entry;
         }
 

@@ -19,7 +19,7 @@ public sealed class PluginFixture
     {
         if (Directory.Exists("BepInEx")) Directory.Delete("BepInEx", true);
         Directory.CreateDirectory("BepInEx/config");
-        File.WriteAllText("BepInEx/config/GambitGambler.cfg", "[Encounters]\nMaximum Gambits = 4\n");
+        File.WriteAllText("BepInEx/config/GambitGambler.cfg", "[Encounters]\nMaximum Gambits = 4\n[Rewards]\nPayout Delivery = Sideways\n");
         Console.SetOut(Log);
         Game.Start();
         (LoadOutput, LoadStatus, LoadReady, LoadRules) = (Plugin.Output(), GambitSession.Instance.Status, GambitSession.Instance.Ready, GambitSession.Instance.Rules);
