@@ -40,6 +40,7 @@ public sealed class WheelTests : Plugin
     [InlineData(Yellow, PayoutDelivery.CurrentBehavior, 1f, 5000, 5000, 2, "Small", "YOU WIN! Gambit gave you: $5,000")]
     [InlineData(Yellow, PayoutDelivery.CurrentBehavior, 5f, 24999, 24999, 3, "Medium", "YOU WIN! Gambit gave you: $25,000")]
     [InlineData(Green, PayoutDelivery.CurrentBehavior, 1f, 1000, 3000, 0, "", "YOU WIN! Gambit gave you: $")]
+    [InlineData(Green, PayoutDelivery.CurrentBehavior, 0.03f, 1000, 1000, 0, "", "YOU WIN! Gambit gave you: $1K")]
     [InlineData(Green, PayoutDelivery.BagsOnly, 1f, 1500, 3000, 1, "Small", "YOU WIN! Gambit gave you: $")]
     [InlineData(White, PayoutDelivery.BagsOnly, 2f, 20000, 20000, 1, "Big", "JACKPOT! Gambit gave you: $20,000")]
     [InlineData(White, PayoutDelivery.DirectDeposit, 2f, 20000, 20000, 0, "", "JACKPOT! Gambit gave you: $20K")]

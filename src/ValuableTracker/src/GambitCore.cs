@@ -296,10 +296,11 @@ namespace GambitGambler
             AccessTools.Method(typeof(EnemySpinny), "MoneyEffect").Invoke(__instance, null);
             AccessTools.Field(typeof(EnemySpinny), "moneyToBeSpawned").SetValue(__instance, false);
 
+            int totalAmountK = totalAmountRaw > 0 ? Mathf.Max(1, totalAmountRaw / 1000) : 0;
             if (bagCount > 0 && totalAmountRaw > 0) SpawnSmartLoot(__instance, totalAmountRaw, bagCount);
-            else DirectDeposit(__instance, totalAmountRaw / 1000);
+            else DirectDeposit(__instance, totalAmountK);
 
-            string wonAmount = bagCount > 0 ? SemiFunc.DollarGetString(totalAmountRaw) : FormatK(totalAmountRaw / 1000);
+            string wonAmount = bagCount > 0 ? SemiFunc.DollarGetString(totalAmountRaw) : FormatK(totalAmountK);
             string winmsg = finalColor == EnemySpinny.Colors.White ? "JACKPOT! Gambit gave you: $" + wonAmount : "YOU WIN! Gambit gave you: $" + wonAmount;
             GambitSession.Instance.Announce(winmsg, finalColor);
             return false;
