@@ -42,7 +42,7 @@ namespace GambitGambler
                 useRoomRules = false;
                 if (PhotonNetwork.InRoom)
                     PhotonNetwork.LocalPlayer.SetCustomProperties(
-                        new Hashtable { { VersionKey, "1.1.0" } });
+                        new Hashtable { { VersionKey, GambitGambler.Version } });
                 Refresh();
             }
 
@@ -109,7 +109,7 @@ namespace GambitGambler
             var data = new Hashtable
             {
                 { RulesKey, json }, { OwnerKey, PhotonNetwork.LocalPlayer.ActorNumber },
-                { VersionKey, "1.1.0" }
+                { VersionKey, GambitGambler.Version }
             };
             if (room.SetCustomProperties(data))
                 lastPublished = json;
@@ -138,7 +138,7 @@ namespace GambitGambler
                 owner != PhotonNetwork.MasterClient.ActorNumber ||
                 !(data[RulesKey] is string json))
                 return;
-            if (!Equals(data[VersionKey], "1.1.0"))
+            if (!Equals(data[VersionKey], GambitGambler.Version))
             {
                 Status = "HOST MOD VERSION MISMATCH";
                 if (!warnedVersion)
@@ -177,7 +177,7 @@ namespace GambitGambler
                 return;
             foreach (var player in PhotonNetwork.PlayerList)
                 if (!player.IsLocal && !Equals(
-                    player.CustomProperties[VersionKey], "1.1.0"))
+                    player.CustomProperties[VersionKey], GambitGambler.Version))
                 {
                     Status = "CLIENT MOD VERSION MISMATCH";
                     return;
