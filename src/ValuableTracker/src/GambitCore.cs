@@ -319,22 +319,22 @@ namespace GambitGambler
             int rawHaulGoal = (int)AccessTools.Field(typeof(RoundDirector), "haulGoal").GetValue(RoundDirector.instance);
             int defaultTargetK = rawHaulGoal / 1000;
             int minPenaltyK = Mathf.Max(1, (defaultTargetK * 5) / 100);
-            int stolenRawAmount = (currentBankK * randomPercent) / 100;
-            if (stolenRawAmount < minPenaltyK) stolenRawAmount = minPenaltyK;
-            stolenRawAmount = (int)Math.Min(int.MaxValue, Math.Round(stolenRawAmount * (double)SpinRules(instance).StealMultiplier));
+            int stolenAmountK = (currentBankK * randomPercent) / 100;
+            if (stolenAmountK < minPenaltyK) stolenAmountK = minPenaltyK;
+            stolenAmountK = (int)Math.Min(int.MaxValue, Math.Round(stolenAmountK * (double)SpinRules(instance).StealMultiplier));
 
-            if (currentBankK < stolenRawAmount)
+            if (currentBankK < stolenAmountK)
             {
                 if (currentBankK > 0) SemiFunc.StatSetRunCurrency(0);
-                TriggerEnemyAlert(instance, stolenRawAmount);
+                TriggerEnemyAlert(instance, stolenAmountK);
             }
             else
             {
-                int newBankK = currentBankK - stolenRawAmount;
+                int newBankK = currentBankK - stolenAmountK;
                 SemiFunc.StatSetRunCurrency(newBankK);
                 TriggerMoneyUI();
                 string outcomeMsg = randomPercent > 30 ? "GAMBIT WAS GREEDY!" : "YOU LOST!";
-                GambitSession.Instance.Announce(outcomeMsg + " Gambit won and stole your money. You lost: $" + FormatK(stolenRawAmount), EnemySpinny.Colors.Red);
+                GambitSession.Instance.Announce(outcomeMsg + " Gambit won and stole your money. You lost: $" + FormatK(stolenAmountK), EnemySpinny.Colors.Red);
             }
         }
 
