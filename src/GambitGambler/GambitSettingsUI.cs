@@ -46,7 +46,7 @@ return name.StartsWith("Alpha") ? name.Substring(5) : name.StartsWith("Keypad") 
 private static bool OtherMenuOpen()
 {
 if (GameObject.Find("ValuableTracker_SettingsRoot")) return true;
-if (!isMenuOpen && MenuManager.instance && menuState != null) return (int)menuState.GetValue(MenuManager.instance) == 0;
+if (!isMenuOpen && MenuManager.instance && menuState != null) return (MenuManager.MenuState)menuState.GetValue(MenuManager.instance) == MenuManager.MenuState.Open;
 MenuPage page = MenuManager.instance && currentPage != null ? currentPage.GetValue(MenuManager.instance) as MenuPage : null;
 if (!page || page == SettingsMenuPage || !page.gameObject.activeInHierarchy) return false;
 MenuPage.PageState state = (MenuPage.PageState)pageState.GetValue(page);

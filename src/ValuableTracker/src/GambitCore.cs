@@ -179,7 +179,7 @@ namespace GambitGambler
         {
             Instance = this; GambitConfig.Init(Config);
             gameObject.AddComponent<GambitSession>();
-            Logger.LogInfo($"Gambit Gambler Loaded!");
+            Logger.LogInfo("Gambit Gambler Loaded!");
             Harmony.CreateAndPatchAll(typeof(GambitGambler).Assembly);
         }
 
@@ -348,7 +348,7 @@ namespace GambitGambler
                 return;
             }
 
-            int bankruptAmount = (int)((long)currentMoneyK * UnityEngine.Mathf.RoundToInt(SpinRules(instance).BankruptcyPercent) / 100L);
+            int bankruptAmount = (int)((long)currentMoneyK * Mathf.RoundToInt(SpinRules(instance).BankruptcyPercent) / 100L);
             string amountStr = FormatK(bankruptAmount);
 
             SemiFunc.StatSetRunCurrency(currentMoneyK - bankruptAmount);
